@@ -95,40 +95,22 @@ namespace velrara.datacapture
 		/// This is an event on which one can apply "+=" to provide a method to be invoked whenever
 		/// a decoder type has successfully decoded the object it points to.
 		/// </summary>
-		public event LaserEventHandler GoodReadEvent
-		{
-			// The accessors discard the handler, so adding or removing one has no effect and
-			// nothing is raised through these events from this class.
-			add { }
-			remove { }
-		}
+		public event LaserEventHandler GoodReadEvent;
 		/// <summary>
 		/// This is an event on which one can apply "+=" to provide a method to be invoked in case the 
 		/// actual decoder is started.
 		/// </summary>
-		public event LaserEventHandler EngineStartedEvent
-		{
-			add { }
-			remove { }
-		}
+		public event LaserEventHandler EngineStartedEvent;
 		/// <summary>
 		/// This is an event on which one can apply "+=" to provide a method to be invoked in case the 
 		/// actual decoder is stopped.
 		/// </summary>
-		public event LaserEventHandler EngineStoppedEvent
-		{
-			add { }
-			remove { }
-		}
+		public event LaserEventHandler EngineStoppedEvent;
 		/// <summary>
 		/// This is an event on which one can apply "+=" to provide a method to be invoked in case when a timeout
 		/// expires while the decoder started.
 		/// </summary>
-		public event LaserEventHandler EngineTimeoutEvent
-		{
-			add { }
-			remove { }
-		}
+		public event LaserEventHandler EngineTimeoutEvent;
 		#endregion
 		public delegate void LaserEventHandler(ScannerEngine p0);
 
@@ -317,6 +299,17 @@ namespace velrara.datacapture
 				//Fire the raw event to any handlers registered
 				if (DecoderNotify != null)
 					DecoderNotify(scannerEvent, scanner);	
+				//Then the event that fits the notification
+				LaserEventHandler handler = null;
+				switch (scannerEvent)
+				{
+					case DLScannerEvent.GOOD_READ: handler = GoodReadEvent; break;
+					case DLScannerEvent.STARTED: handler = EngineStartedEvent; break;
+					case DLScannerEvent.STOPPED: handler = EngineStoppedEvent; break;
+					case DLScannerEvent.TIMEOUT: handler = EngineTimeoutEvent; break;
+				}
+				if (handler != null)
+					handler(this);
         }
 		#endregion
 		#endregion
@@ -357,6 +350,20 @@ namespace velrara.datacapture
 	protected override void initScannerObject()
 		{
 		}
+		/// <summary>
+		/// No features are hidden in the UI for this decoder type.
+		/// </summary>
+		protected override int[] getHiddenItems()
+		{
+			return new int[0];
+		}
+		/// <summary>
+		/// Returns the type of the decoder.
+		/// </summary>
+		protected override String getScannerType()
+		{
+			return "Laser";
+		}
 		#endregion
     }
 	#endregion
@@ -389,6 +396,20 @@ namespace velrara.datacapture
 			}	
 			PopulateSymbologyIds();
         }
+		/// <summary>
+		/// No features are hidden in the UI for this decoder type.
+		/// </summary>
+		protected override int[] getHiddenItems()
+		{
+			return new int[0];
+		}
+		/// <summary>
+		/// Returns the type of the decoder.
+		/// </summary>
+		protected override String getScannerType()
+		{
+			return "GenericScanner";
+		}
 		/// <summary>
 		/// Does the similar work as the same named method in sister class DecoderInputManager.
 		/// </summary>
@@ -431,6 +452,20 @@ namespace velrara.datacapture
 	/// </summary>
 		protected override void initScannerObject()
 		{
+		}
+		/// <summary>
+		/// No features are hidden in the UI for this decoder type.
+		/// </summary>
+		protected override int[] getHiddenItems()
+		{
+			return new int[0];
+		}
+		/// <summary>
+		/// Returns the type of the decoder.
+		/// </summary>
+		protected override String getScannerType()
+		{
+			return "LinearCCD";
 		}
 	#endregion
 
@@ -477,6 +512,20 @@ namespace velrara.datacapture
 			// The handler is attached only after the InputManager has supplied the imager object;
 			// it is never detached in the code shown.
 			DLIMAGER.snapshotTakenEvent += new DLIMAGER.SnapshotTakenEvent(this.DLIMAGER_snapshotTakenEvent);
+		}
+		/// <summary>
+		/// No features are hidden in the UI for this decoder type.
+		/// </summary>
+		protected override int[] getHiddenItems()
+		{
+			return new int[0];
+		}
+		/// <summary>
+		/// Returns the type of the decoder.
+		/// </summary>
+		protected override String getScannerType()
+		{
+			return "Imager";
 		}
     }
 	#endregion
