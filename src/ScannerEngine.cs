@@ -21,13 +21,9 @@ namespace velrara.datacapture
 		/// </summary>
 		public void PressTrigger()
 		{
-			try 
-			{
-				// Any exception from the InputManager is swallowed, so a failed start gives the
-				// caller no sign; the read outcome is only visible through the result properties.
-				InputManager.Instance().FE_StartSingleScan(this);
-			} 
-			catch (Exception)  { }	
+			// An exception from the InputManager reaches the caller, so a failed start is not
+			// mistaken for a scan that is running.
+			InputManager.Instance().FE_StartSingleScan(this);
 		}
 		/// <summary>
 		/// Stops the current scan if there is an active scan on this decoder.

@@ -102,7 +102,7 @@ namespace velrara.datacapture.tests
 			laser.DeInit();
 			laser.DeInit();
 			Labels("AIM_CODE128 after\n");
-			laser.PressTrigger();
+			Assert.Throws<KeyNotFoundException>(() => laser.PressTrigger());
 			Assert.Equal(1, starts);
 			Assert.Equal(1, stops);
 			Assert.Equal("AIM_CODE128 after", Console.In.ReadLine());
