@@ -108,7 +108,7 @@ namespace velrara.datacapture
 		/// </summary>
 		public event LaserEventHandler EngineTimeoutEvent;
 		#endregion
-		public delegate void LaserEventHandler(ScannerEngine p0);
+		public delegate void LaserEventHandler(ScannerEngine engine);
 
 		#region Public properties
 		#region Design time properties
