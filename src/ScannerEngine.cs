@@ -506,7 +506,7 @@ namespace velrara.datacapture
 		protected override void initScannerObject()
 		{
 			// The handler is attached only after the InputManager has supplied the imager object;
-			// it is never detached in the code shown.
+			// it is never detached.
 			DLIMAGER.snapshotTakenEvent += new DLIMAGER.SnapshotTakenEvent(this.DLIMAGER_snapshotTakenEvent);
 		}
 		/// <summary>
